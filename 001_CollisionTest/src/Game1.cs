@@ -96,27 +96,19 @@ namespace CollisionTest
         /// <summary>
         /// Load graphics content.
         /// </summary>
-        /// <param name="loadAllContent">True if should load all content, false for unmanaged only.</param>
-        protected override void LoadGraphicsContent(bool loadAllContent)
+        protected override void LoadContent()
         {   
-            if (loadAllContent)
-            {              
-                // No Managed Content To Load (At The Moment...)
-            }
+            // No Managed Content To Load (At The Moment...)
         }
 
         /// <summary>
         /// Unload graphics content.
         /// </summary>
-        /// <param name="unloadAllContent">True if should unload all content, false for unmanaged only.</param>
-        protected override void UnloadGraphicsContent(bool unloadAllContent)
+        protected override void UnloadContent()
         {
-            if (unloadAllContent)
-            {
-                // This unloads every asset this manager loaded, including the shader, model and
-                // texture the boxes share.
-                content.Unload();
-            }
+            // This unloads every asset this manager loaded, including the shader, model and
+            // texture the boxes share.
+            content.Unload();
         }
         #endregion
 

@@ -3,7 +3,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Storage;
@@ -47,12 +46,11 @@ namespace SphereTest1_Windows
 			System.Random random = new System.Random();
 			for ( int i = 0; i < numActors; ++i )
             {
-				actors[i] = scene.CreateActor();
+				actors[i] = scene.CreateActor(null);
 				// Each coordinate falls in [0, 50).
 				actors[i].Position = new Vector3( (float)random.NextDouble() * 50, (float)random.NextDouble() * 50, (float)random.NextDouble() * 50);
 				// Aims each sphere toward the origin with a random speed below 1.
-				actors[i].Velocity = -actors[i].Position;
-				actors[i].Velocity.Normalize();
+				actors[i].Velocity = Vector3.Normalize(-actors[i].Position);
 				actors[i].Velocity *= (float)random.NextDouble() * 1;
 				actors[i].CollisionSphereRadius = 2;
 				// Mass falls in [0, 4).
@@ -91,19 +89,13 @@ namespace SphereTest1_Windows
 			base.EndRun();
 		}
 
-		protected override void LoadGraphicsContent( bool loadAllContent )
+		protected override void LoadContent()
         {
-            if (loadAllContent)
-            {
-            }
         }
 
-        protected override void UnloadGraphicsContent(bool unloadAllContent)
+        protected override void UnloadContent()
         {
-            if (unloadAllContent)
-            {
-                content.Unload();
-            }
+            content.Unload();
         }
         
         protected override void Update(GameTime gameTime)
@@ -151,7 +143,7 @@ namespace SphereTest1_Windows
 		private float GameTimeToDelta( GameTime time )
 		{
 			// Ticks are 100 ns units: 166,667 ticks gives about 0.0167 seconds.
-			return (float)time.ElapsedRealTime.Ticks / 10000000.0f;
+			return (float)time.ElapsedGameTime.Ticks / 10000000.0f;
 		}
 
 		private void CollisionDelegate( PhysicsActor actor, ActorCollisionEventType eventType )

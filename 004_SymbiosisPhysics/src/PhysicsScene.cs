@@ -52,7 +52,10 @@ namespace Symbiosis.Physics
 
         public void StopProcessingThread()
         {
-            processingThread.Abort();
+            // Interrupt wakes the worker from its wait with ThreadInterruptedException, which ends
+            // its loop; Join waits until it has ended.
+            processingThread.Interrupt();
+            processingThread.Join();
             processingThread = null;
         }
 
@@ -105,7 +108,9 @@ namespace Symbiosis.Physics
 
             // Pins the worker to hardware thread 5 on the Xbox 360 and gives it top priority so
             // the frame finishes quickly.
+#if XBOX
             processingThread.SetProcessorAffinity(new int[] { 5 });
+#endif
             processingThread.Priority = ThreadPriority.Highest;
 
             try
@@ -185,6 +190,7 @@ namespace Symbiosis.Physics
                                                 // time, so a zero frameDelta makes this infinite.
                                                 float productionMark = testActor.objMass * testActor.objVelocity.Length() / frameDelta;
                                                 testActor.ApplyForce(tempNormal* productionMark * (1 + mainActor.objElasticity), collisionPoint);
+                                                testActor.objPosition += tempNormal * Vector3.Distance(p1, p2);
                                                 System.Diagnostics.Debug.WriteLine(tempNormal.ToString());
                                             }
                                             else
@@ -263,6 +269,22 @@ namespace Symbiosis.Physics
                                 Vector3.Multiply(ref gravity, actor.objMass, out tempVec);
                                 Vector3.Add(ref actor.netForce, ref tempVec, out actor.netForce);
 
+                                // Global effects add their force, weakened by the actor's distance
+                                // from the effect unless it is scene-wide.
+                                for (int e = 0; e < effects.Count; e++)
+                                {
+                                    PhysicsGlobalEffect effect = effects[e];
+                                    tempFloat = Vector3.Distance(actor.objPosition, effect.Position);
+                                    switch (effect.Attenuation)
+                                    {
+                                        case DistanceAttenuation.InverseDistance: tempFloat = 1.0f / tempFloat; break;
+                                        case DistanceAttenuation.InverseSquareDistance: tempFloat = 1.0f / (tempFloat * tempFloat); break;
+                                        case DistanceAttenuation.InverseSquareRootDistance: tempFloat = 1.0f / (float)Math.Sqrt(tempFloat); break;
+                                        default: tempFloat = 1.0f; break;
+                                    }
+                                    actor.netForce += effect.Force * tempFloat;
+                                }
+
                                 Vector3.Divide(ref actor.netForce, actor.objMass, out tempVec);
                                 Vector3.Multiply(ref tempVec, frameDelta, out tempVec);
                                 Vector3.Add(ref actor.objVelocity, ref tempVec, out actor.objVelocity);
@@ -305,7 +327,7 @@ namespace Symbiosis.Physics
                     endFrame.Set();
                 }
             }
-            catch (ThreadAbortException)
+            catch (ThreadInterruptedException)
             {
             }
         }

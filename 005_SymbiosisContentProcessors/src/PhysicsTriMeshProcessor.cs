@@ -21,20 +21,20 @@ namespace SymbiosisContentProcessors
 
             // Only the first mesh is read; the model must have at least one mesh, or indexing
             // throws.
-            MemoryStream victoryStream = new MemoryStream(output.Meshes[0].VertexBuffer.VertexData);
+            MemoryStream victoryStream = new MemoryStream(output.Meshes[0].MeshParts[0].VertexBuffer.VertexData);
             BinaryReader victoryReader = new BinaryReader(victoryStream);
 
-            VertexElement[] vertexDec = output.Meshes[0].MeshParts[0].GetVertexDeclaration();
+            VertexDeclarationContent vertexDec = output.Meshes[0].MeshParts[0].VertexBuffer.VertexDeclaration;
             // Stride is the byte size of one vertex, e.g. position, normal and texture coordinate
             // give 12+12+8 = 32 bytes, so 3200 bytes hold 100 vertices.
-            int vertexCount = output.Meshes[0].VertexBuffer.VertexData.Length / VertexDeclaration.GetVertexStrideSize(vertexDec, 0);
+            int vertexCount = output.Meshes[0].MeshParts[0].VertexBuffer.VertexData.Length / vertexDec.VertexStride.Value;
             Vector3[] vertices = new Vector3[vertexCount];
 
             for (int i = 0; i < vertexCount; i++)
             {
                 // Elements are read in declaration order, which assumes they are packed back to
                 // back with no gaps, matching the stride.
-                foreach (VertexElement element in vertexDec)
+                foreach (VertexElement element in vertexDec.VertexElements)
                 {
                     if (element.VertexElementUsage == VertexElementUsage.Position)
                     {
@@ -77,9 +77,9 @@ namespace SymbiosisContentProcessors
                 }
             }
 
-            int[] indexBuffer = new int[output.Meshes[0].IndexBuffer.Count];
+            int[] indexBuffer = new int[output.Meshes[0].MeshParts[0].IndexBuffer.Count];
             // Indices are widened to int so 16-bit and 32-bit index buffers give the same array.
-            output.Meshes[0].IndexBuffer.CopyTo(indexBuffer, 0);
+            output.Meshes[0].MeshParts[0].IndexBuffer.CopyTo(indexBuffer, 0);
 
             PhysicsTriMesh TriMesh = new PhysicsTriMesh();
             TriMesh.vertices = vertices;

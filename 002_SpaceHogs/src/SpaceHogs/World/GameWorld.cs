@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Symbiosis.Physics;
-using SpaceHogs.Rendering.Effects;
 using SpaceHogs.Game;
 
 namespace SpaceHogs.World

@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 
 using Symbiosis.Physics;
-using Symbiosis.Framework;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 
-using SpaceHogs.State;
 
 namespace SpaceHogs.World
 {

@@ -1,12 +1,7 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using SpaceHogs.Rendering;
-using SpaceHogs.Rendering.RenderOps;
-using SpaceHogs.Rendering.Effects;
 using SpaceHogs.Game;
 using Symbiosis.Physics;
-using Symbiosis.Physics.Components;
-using Symbiosis.Physics.Shapes;
 
 
 
