@@ -91,6 +91,10 @@ namespace SpaceHogs.Game
         public SpaceHogsGame()
         {
             asyncWait = false;
+            // The graphics device must exist before Initialize runs, so the renderer, which makes
+            // it and reaches the game through Instance, is created here.
+            gameRef = this;
+            renderSystem = new RenderSystem();
         }
 
         /// <summary>
@@ -114,8 +118,6 @@ namespace SpaceHogs.Game
 
         protected override void Initialize()
         {
-            renderSystem = new RenderSystem();
-            
             SetState(new ALROLIALogoState());
             
             base.Initialize();

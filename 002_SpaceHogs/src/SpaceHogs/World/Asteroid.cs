@@ -196,23 +196,21 @@ namespace SpaceHogs.World
             string assemblyLocation = Path.GetDirectoryName(
                                             Assembly.GetAssembly(typeof(Asteroid)).Location);
 
-            string path = Path.Combine(assemblyLocation, "Data\\Models\\Asteroid");
+            string path = Path.Combine(assemblyLocation, "Data", "Models", "Asteroid");
             string[] modelList = Directory.GetFiles(path);
             foreach (string file in modelList)
             {
-                string modelName = Path.Combine("Data\\Models\\Asteroid",
-                                                Path.GetFileNameWithoutExtension(file));
+                string modelName = "Data\\Models\\Asteroid\\" + Path.GetFileNameWithoutExtension(file);
                 // Content names have no extension, so files that share a base name end up under
                 // one key and the last one loaded wins.
                 precachedModels[modelName.ToLower()] = SpaceHogsGame.Instance.Content.Load<Model>(modelName);
             }
 
-            path = Path.Combine(assemblyLocation, "Data\\Textures\\Asteroid");
+            path = Path.Combine(assemblyLocation, "Data", "Textures", "Asteroid");
             modelList = Directory.GetFiles(path);
             foreach (string file in modelList)
             {
-                string modelName = Path.Combine("Data\\Textures\\Asteroid",
-                                                Path.GetFileNameWithoutExtension(file));
+                string modelName = "Data\\Textures\\Asteroid\\" + Path.GetFileNameWithoutExtension(file);
                 precachedTextures[modelName.ToLower()] = SpaceHogsGame.Instance.Content.Load<Texture>(modelName);
             }
 

@@ -614,17 +614,17 @@ namespace SpaceHogs.World
 
             string binFilepath = Path.GetDirectoryName(Assembly.GetAssembly(typeof(Asteroid)).Location);
 
-            string filepath = Path.Combine(binFilepath, "Data\\Textures\\UI");
+            string filepath = Path.Combine(binFilepath, "Data", "Textures", "UI");
             string[] filenames = Directory.GetFiles(filepath, "Pass*");
             foreach (string filename in filenames) {
-                string relative = Path.Combine("Data\\Textures\\UI", Path.GetFileNameWithoutExtension(filename));
+                string relative = "Data\\Textures\\UI\\" + Path.GetFileNameWithoutExtension(filename);
                 precachedTextures[relative.ToLower()] = SpaceHogsGame.Instance.Content.Load<Texture2D>(relative);
             }
 
-            filepath = Path.Combine(binFilepath, "Data\\Textures\\UI");
+            filepath = Path.Combine(binFilepath, "Data", "Textures", "UI");
             filenames = Directory.GetFiles(filepath, "fail*");
             foreach (string filename in filenames) {
-                string relative = Path.Combine("Data\\Textures\\UI", Path.GetFileNameWithoutExtension(filename));
+                string relative = "Data\\Textures\\UI\\" + Path.GetFileNameWithoutExtension(filename);
                 precachedTextures[relative.ToLower()] = SpaceHogsGame.Instance.Content.Load<Texture2D>(relative);
             }
         }

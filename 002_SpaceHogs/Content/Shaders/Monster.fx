@@ -1,0 +1,17 @@
+// Placeholder effect source for the MGFX stand-in: what SpaceHogs looks up and sets.
+float4x4 WorldViewProjection : WORLDVIEWPROJECTION;
+texture DiffuseMap : DIFFUSE_MAP;
+float4x4 World : WORLD;
+float4 SunDirection : SUN_DIRECTION;
+float4 SunColor : SUN_COLOR;
+float AmbientLevel : AMBIENT_LEVEL;
+texture BumpMap : BUMP_MAP;
+float4x4 WorldInverseTranspose : WORLD_INVERSE_TRANSPOSE;
+float4 ViewPosition : VIEW_POSITION;
+
+technique Monster
+{
+    pass P0
+    {
+    }
+}
