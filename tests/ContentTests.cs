@@ -4,6 +4,7 @@ using System.IO;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
+using SpaceHogs.Game;
 using Symbiosis.Physics;
 using Xunit;
 
@@ -52,7 +53,7 @@ namespace Tests
             var build = BuildModel(Path.Combine(Root, "001_CollisionTest/Content/box.obj"));
             Assert.True(build.exitCode == 0, build.output);
 
-            ContentManager content = new ContentManager(TestGame.Instance.Services, build.outputDir);
+            ContentManager content = new ContentManager(SpaceHogsGame.Instance.Services, build.outputDir);
             Model model = content.Load<Model>("model");
             PhysicsTriMesh mesh = Assert.IsType<PhysicsTriMesh>(model.Tag);
 
