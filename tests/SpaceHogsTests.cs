@@ -39,6 +39,24 @@ namespace Tests
             Assert.Empty(Game.GetHighScores());
         }
 
+        [Fact]
+        public void EveryCueTheGamePlaysIsFoundAndPlays()
+        {
+            // Initialize creates the audio engine and banks, as Run does.
+            typeof(Microsoft.Xna.Framework.Game).GetMethod("Initialize", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Game, null);
+            string[] cues = { "weapon_pickup_alt_retro", "countdown_expire", "phase_expire_alt", "hax2_fire_alt", "perfect",
+                "monsterkill", "explosion1", "explosion2", "explosion3", "phase_expire", "hax2_fire" };
+            foreach (string name in cues)
+            {
+                Game.PlayCue(name);
+                Microsoft.Xna.Framework.Audio.Cue cue = Game.GetCue(name);
+                Assert.Equal(name, cue.Name);
+                cue.Play();
+                Assert.True(cue.IsPlaying);
+            }
+            Assert.Throws<System.ArgumentException>(() => Game.PlayCue("no_such_cue"));
+        }
+
         sealed class Target : WorldEntity
         {
             public Target(GameWorld world, Vector3 position, bool active) : base(world)

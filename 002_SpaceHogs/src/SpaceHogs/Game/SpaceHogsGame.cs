@@ -118,6 +118,10 @@ namespace SpaceHogs.Game
 
         protected override void Initialize()
         {
+            audioEngine = new AudioEngine("Data/Audio/SpaceHogs.xgs");
+            waveBank = new WaveBank(audioEngine, "Data/Audio/SpaceHogs.xwb");
+            soundBank = new SoundBank(audioEngine, "Data/Audio/SpaceHogs.xsb");
+
             SetState(new ALROLIALogoState());
             
             base.Initialize();
@@ -136,6 +140,8 @@ namespace SpaceHogs.Game
         {
             if (!asyncWait && currState != null)
                 currState.Update(GameTimeToDelta(gameTime));
+
+            audioEngine.Update();
             
             base.Update(gameTime);
         }
@@ -183,11 +189,12 @@ namespace SpaceHogs.Game
         #region Audio
         public Cue GetCue(string name)
         {
-            return null;
+            return soundBank.GetCue(name);
         }
 
         public void PlayCue(string name)
         {
+            soundBank.PlayCue(name);
         }
         #endregion
 
