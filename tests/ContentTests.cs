@@ -21,8 +21,9 @@ namespace Tests
             return dir;
         }
 
-        // Builds one model with the Symbiosis TriMesh Processor in MonoGame's content builder.
-        static (int exitCode, string output, string outputDir) BuildModel(string source)
+        // Builds models with the Symbiosis TriMesh Processor in MonoGame's content builder, each
+        // under its file name.
+        static (int exitCode, string output, string outputDir) BuildModels(params string[] sources)
         {
             string dir = Path.Combine(Path.GetTempPath(), "trimesh-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -30,7 +31,7 @@ namespace Tests
                 "/platform:DesktopGL\n" +
                 "/reference:" + Path.Combine(Root, "005_SymbiosisContentProcessors/bin/SymbiosisContentProcessors.dll") + "\n" +
                 "/importer:FbxImporter\n/processor:PhysicsTriMeshProcessor\n" +
-                "/build:" + source + ";model\n");
+                string.Concat(Array.ConvertAll(sources, source => "/build:" + source + ";" + Path.GetFileNameWithoutExtension(source) + "\n")));
             ProcessStartInfo start = new ProcessStartInfo("dotnet")
             {
                 WorkingDirectory = Root,
@@ -50,11 +51,11 @@ namespace Tests
         [Fact]
         public void TriMeshProcessorTagsTheModelWithItsMesh()
         {
-            var build = BuildModel(Path.Combine(Root, "001_CollisionTest/Content/box.obj"));
+            var build = BuildModels(Path.Combine(Root, "001_CollisionTest/Content/box.obj"));
             Assert.True(build.exitCode == 0, build.output);
 
             ContentManager content = new ContentManager(SpaceHogsGame.Instance.Services, build.outputDir);
-            Model model = content.Load<Model>("model");
+            Model model = content.Load<Model>("box");
             PhysicsTriMesh mesh = Assert.IsType<PhysicsTriMesh>(model.Tag);
 
             // The cube's 6 faces, 4 corners and 2 triangles each.
@@ -66,9 +67,40 @@ namespace Tests
         }
 
         [Fact]
+        public void CollisionTestBoxComesToRestOnThePlane()
+        {
+            var build = BuildModels(Path.Combine(Root, "001_CollisionTest/Content/box.obj"), Path.Combine(Root, "001_CollisionTest/Content/plane.obj"));
+            Assert.True(build.exitCode == 0, build.output);
+            ContentManager content = new ContentManager(SpaceHogsGame.Instance.Services, build.outputDir);
+
+            // Set up as CollisionTest's Game1 and BoxObject do.
+            PhysicsScene scene = new PhysicsScene();
+            scene.StartProcessingThread();
+            PhysicsActor plane = scene.CreateActor(content.Load<Model>("plane"));
+            plane.objActive = true;
+            plane.objIsSurreal = true;
+            plane.objMass = 1000.0f;
+            PhysicsActor box = scene.CreateActor(content.Load<Model>("box"));
+            box.objActive = true;
+            box.objPosition = new Vector3(1.5f, 6.0f, -2.0f);
+            box.objMass = 10.0f;
+            scene.GravityVector = new Vector3(0.0f, -9.81f, 0.0f);
+            for (int frame = 0; frame < 600; frame++)
+            {
+                scene.StartPhysicsFrame(1.0f / 60.0f);
+                Assert.True(scene.WaitForPhysicsFrame(5000));
+            }
+            scene.StopProcessingThread();
+
+            // It lies on the plane: its bottom at Y 0, give or take a frame's fall.
+            Assert.InRange(box.Position.Y, 0.49f, 0.51f);
+            Assert.InRange(box.Velocity.Y, -0.5f, 0.5f);
+        }
+
+        [Fact]
         public void TriMeshProcessorRejectsVertexElementsItCannotRead()
         {
-            var build = BuildModel(Path.Combine(Root, "tests/colored.obj"));
+            var build = BuildModels(Path.Combine(Root, "tests/colored.obj"));
 
             Assert.NotEqual(0, build.exitCode);
             Assert.Contains("Invalid vertex declaration element type!", build.output);
