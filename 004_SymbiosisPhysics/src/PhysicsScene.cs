@@ -190,6 +190,8 @@ namespace Symbiosis.Physics
                                                 // time, so a zero frameDelta makes this infinite.
                                                 float productionMark = testActor.objMass * testActor.objVelocity.Length() / frameDelta;
                                                 testActor.ApplyForce(tempNormal* productionMark * (1 + mainActor.objElasticity), collisionPoint);
+                                                // Moved out of the surreal actor by the depth, as in
+                                                // the branch below; otherwise a resting actor sinks.
                                                 testActor.objPosition += tempNormal * Vector3.Distance(p1, p2);
                                                 System.Diagnostics.Debug.WriteLine(tempNormal.ToString());
                                             }
