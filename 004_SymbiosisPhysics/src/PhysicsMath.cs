@@ -89,7 +89,7 @@ namespace Symbiosis.Physics
                     }
                 }
 
-                if (!collision || depth < bestDepth)
+                if (depth < bestDepth)
                 {
                     collision = true;
                     bestDepth = depth;
