@@ -122,9 +122,11 @@ namespace SpaceHogs.Game
             waveBank = new WaveBank(audioEngine, "Data/Audio/SpaceHogs.xwb");
             soundBank = new SoundBank(audioEngine, "Data/Audio/SpaceHogs.xsb");
 
-            SetState(new ALROLIALogoState());
-            
+            // Game.Initialize resizes the window to the back buffer, and the first state sizes its
+            // panels from the window.
             base.Initialize();
+
+            SetState(new ALROLIALogoState());
         }
 
         protected override void LoadContent()
