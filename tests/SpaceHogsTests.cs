@@ -57,6 +57,14 @@ namespace Tests
             Assert.Throws<System.ArgumentException>(() => Game.PlayCue("no_such_cue"));
         }
 
+        [Fact]
+        public void FirstScreenPanelFillsTheWindow()
+        {
+            typeof(Microsoft.Xna.Framework.Game).GetMethod("Initialize", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Game, null);
+            Assert.Equal(1280, Game.Renderer.DisplayPanelWidth);
+            Assert.Equal(720, Game.Renderer.DisplayPanelHeight);
+        }
+
         sealed class Target : WorldEntity
         {
             public Target(GameWorld world, Vector3 position, bool active) : base(world)
