@@ -13,6 +13,13 @@ namespace Tests
     {
         static readonly SpaceHogsGame Game = SpaceHogsGame.Instance;
 
+        // Runs the game's Initialize, which creates the audio engine and banks and enters the
+        // first state, as Run does.
+        static void Initialize()
+        {
+            typeof(Microsoft.Xna.Framework.Game).GetMethod("Initialize", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Game, null);
+        }
+
         [Fact]
         public void SavedHighScoresKeepTheTenBestBestFirst()
         {
@@ -42,8 +49,7 @@ namespace Tests
         [Fact]
         public void EveryCueTheGamePlaysIsFoundAndPlays()
         {
-            // Initialize creates the audio engine and banks, as Run does.
-            typeof(Microsoft.Xna.Framework.Game).GetMethod("Initialize", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Game, null);
+            Initialize();
             string[] cues = { "weapon_pickup_alt_retro", "countdown_expire", "phase_expire_alt", "hax2_fire_alt", "perfect",
                 "monsterkill", "explosion1", "explosion2", "explosion3", "phase_expire", "hax2_fire" };
             foreach (string name in cues)
@@ -60,7 +66,7 @@ namespace Tests
         [Fact]
         public void FirstScreenPanelFillsTheWindow()
         {
-            typeof(Microsoft.Xna.Framework.Game).GetMethod("Initialize", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Game, null);
+            Initialize();
             Assert.Equal(1280, Game.Renderer.DisplayPanelWidth);
             Assert.Equal(720, Game.Renderer.DisplayPanelHeight);
         }
