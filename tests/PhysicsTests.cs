@@ -76,10 +76,34 @@ namespace Tests
             List<PhysicsActor> hits = new List<PhysicsActor>();
             left.CollisionDelegate = (other, type) => { if (type == ActorCollisionEventType.Begin) hits.Add(other); };
             Step(scene);
-            scene.StopProcessingThread();
 
             Assert.Equal(new[] { right }, hits);
             Assert.True(left.Velocity.X < 0 && right.Velocity.X > 0);
+
+            // Still overlapping but moving apart, they are not pulled back together.
+            Vector3 leftVelocity = left.Velocity;
+            Step(scene);
+            scene.StopProcessingThread();
+            Assert.Equal(leftVelocity, left.Velocity);
+        }
+
+        [Fact]
+        public void SpheresWithoutMassOrAtOnePointKeepTheirVelocities()
+        {
+            PhysicsScene scene = Scene();
+            PhysicsActor massless = Actor(scene, null, 1, Vector3.Zero, 0);
+            massless.Velocity = new Vector3(1, 0, 0);
+            PhysicsActor hit = Actor(scene, null, 1, new Vector3(1, 0, 0), 1);
+            PhysicsActor first = Actor(scene, null, 1, new Vector3(100, 0, 0), 1);
+            first.Velocity = new Vector3(1, 0, 0);
+            PhysicsActor second = Actor(scene, null, 1, new Vector3(100, 0, 0), 1);
+            Step(scene);
+            scene.StopProcessingThread();
+
+            Assert.Equal(new Vector3(1, 0, 0), massless.Velocity);
+            Assert.Equal(Vector3.Zero, hit.Velocity);
+            Assert.Equal(new Vector3(1, 0, 0), first.Velocity);
+            Assert.Equal(Vector3.Zero, second.Velocity);
         }
 
         [Fact]

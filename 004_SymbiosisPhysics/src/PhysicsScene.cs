@@ -45,6 +45,8 @@ namespace Symbiosis.Physics
             // The wait handles are created here, so StartPhysicsFrame and WaitForPhysicsFrame must
             // not be called before this.
             processingThread = new Thread(new ThreadStart(ProcessingThreadProcess));
+            // The handles of an earlier, stopped thread are closed before new ones replace them.
+            if (startFrame != null) { startFrame.Close(); endFrame.Close(); }
             startFrame = new EventWaitHandle(false, EventResetMode.AutoReset);
             endFrame = new EventWaitHandle(false, EventResetMode.AutoReset);
             processingThread.Start();
@@ -235,19 +237,25 @@ namespace Symbiosis.Physics
                                     if (actors[i].CollisionDelegate != null) actors[i].CollisionDelegate(actors[j], ActorCollisionEventType.Begin);
                                     if (actors[j].CollisionDelegate != null) actors[j].CollisionDelegate(actors[i], ActorCollisionEventType.Begin);
 
+                                    // Actors at one point have no normal to be pushed apart along.
+                                    if (tempFloat == 0.0f) continue;
+
                                     // The impulse uses rv times 1.8 in place of (1 + e), so it
                                     // behaves like a fixed restitution of 0.8, independent of
                                     // objElasticity.
                                     float elasticityConstant = 1.8f;
                                     Vector3 rv = mainActor.objVelocity - testActor.objVelocity;
+                                    // Actors already moving apart get no impulse, which would pull
+                                    // them back together.
+                                    if (Vector3.Dot(rv, tempNormal) >= 0.0f) continue;
 
                                     float factor = -Vector3.Dot(rv * elasticityConstant, tempNormal);
                                     // A zero-mass actor gives 1/0 = infinity here, so factor
                                     // becomes zero and neither velocity changes.
                                     factor /= Vector3.Dot(tempNormal, tempNormal) * (1.0f / mainActor.objMass + 1.0f / testActor.objMass);
 
-                                    if (!mainActor.objIsSurreal) mainActor.objVelocity += (factor / mainActor.objMass) * tempNormal;
-                                    if (!testActor.objIsSurreal) testActor.objVelocity -= (factor / testActor.objMass) * tempNormal;
+                                    if (!mainActor.objIsSurreal && mainActor.objMass != 0.0f) mainActor.objVelocity += (factor / mainActor.objMass) * tempNormal;
+                                    if (!testActor.objIsSurreal && testActor.objMass != 0.0f) testActor.objVelocity -= (factor / testActor.objMass) * tempNormal;
                                     //Go on TO THE NEXT ACTOR.
                                 }
                             }

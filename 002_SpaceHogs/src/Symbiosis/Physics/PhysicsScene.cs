@@ -241,19 +241,29 @@ namespace Symbiosis.Physics
 											if (actors[j].CollisionDelegate != null)
 												actors[j].CollisionDelegate(actors[i], ActorCollisionEventType.Begin);
 
+											// Actors at one point have no normal to be pushed
+											// apart along.
+											if (tempFloat == 0.0f)
+												continue;
+
 											// With a restitution above 1, the bodies separate
 											// faster than they approached.
 											float restitution = 1.8f;
 											Vector3 velocityDifference = a.objVelocity - b.objVelocity;
+											// Actors already moving apart get no impulse, which
+											// would pull them back together.
+											if (Vector3.Dot(velocityDifference, tempNormal) >= 0.0f)
+												continue;
 											float j1 = -Vector3.Dot((velocityDifference) * restitution, tempNormal);
 											// Dividing by the dot product of the normal with
 											// itself, which is 1 after normalizing, keeps the
 											// general impulse formula. A zero-mass actor makes
-											// this infinite.
+											// this infinite, so j1 becomes zero and that actor is
+											// left as it is.
 											j1 /= Vector3.Dot(tempNormal, tempNormal) * (1.0f / a.objMass + 1.0f / b.objMass);                                                                                                            
 											// Surreal actors still produce the impulse, but their
 											// own velocity is left unchanged.
-											if (!a.objIsSurreal)
+											if (!a.objIsSurreal && a.objMass != 0.0f)
 											{
 												a.objVelocity += (j1 / a.objMass) * tempNormal;
                                                 
@@ -263,7 +273,7 @@ namespace Symbiosis.Physics
                                                 
                                                                                                                 
 											}
-											if (!b.objIsSurreal)
+											if (!b.objIsSurreal && b.objMass != 0.0f)
 											{
 												b.objVelocity -= (j1 / b.objMass) * tempNormal;
                                                                                                                                                                 
