@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
@@ -51,7 +52,7 @@ namespace Tests
         [Fact]
         public void TriMeshProcessorTagsTheModelWithItsMesh()
         {
-            var build = BuildModels(Path.Combine(Root, "001_CollisionTest/Content/box.obj"));
+            var build = BuildModels(Path.Combine(Root, "001_CollisionTest/Content/box.obj"), Path.Combine(Root, "tests/twoparts.obj"));
             Assert.True(build.exitCode == 0, build.output);
 
             ContentManager content = new ContentManager(SpaceHogsGame.Instance.Services, build.outputDir);
@@ -64,6 +65,13 @@ namespace Tests
             Assert.All(mesh.vertices, v => Assert.Equal(new Vector3(0.5f), new Vector3(Math.Abs(v.X), Math.Abs(v.Y), Math.Abs(v.Z))));
             Assert.All(mesh.indices, i => Assert.InRange(i, 0, 23));
             Assert.Same(mesh, PhysicsTriMesh.LoadFromModel(model));
+
+            // A mesh of two parts: the second part's triangle keeps its own corners.
+            Model parts = content.Load<Model>("twoparts");
+            Assert.Equal(2, parts.Meshes[0].MeshParts.Count);
+            PhysicsTriMesh partsMesh = Assert.IsType<PhysicsTriMesh>(parts.Tag);
+            Assert.Equal(new[] { 0, 1, 2, 3, 4, 5 }, partsMesh.indices.OrderBy(i => i));
+            Assert.All(partsMesh.indices.Skip(3), i => Assert.Equal(5, partsMesh.vertices[i].X, 1.0f));
         }
 
         [Fact]

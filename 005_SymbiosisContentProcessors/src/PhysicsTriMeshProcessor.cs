@@ -80,6 +80,11 @@ namespace SymbiosisContentProcessors
             int[] indexBuffer = new int[output.Meshes[0].MeshParts[0].IndexBuffer.Count];
             // Indices are widened to int so 16-bit and 32-bit index buffers give the same array.
             output.Meshes[0].MeshParts[0].IndexBuffer.CopyTo(indexBuffer, 0);
+            // The parts share these buffers, and each part's indices count from its own first
+            // vertex, so that offset is added to them.
+            foreach (ModelMeshPartContent part in output.Meshes[0].MeshParts)
+                for (int i = part.StartIndex; i < part.StartIndex + part.PrimitiveCount * 3; i++)
+                    indexBuffer[i] += part.VertexOffset;
 
             PhysicsTriMesh TriMesh = new PhysicsTriMesh();
             TriMesh.vertices = vertices;
