@@ -129,7 +129,7 @@ namespace SphereTest1_Windows
 
 			for ( uint i = 0; i < numActors; ++i )
 			{
-				Matrix world = Matrix.CreateTranslation( actors[i].Position ) * Matrix.CreateFromQuaternion( actors[i].Orientation ) * viewProj;
+				Matrix world = Matrix.CreateFromQuaternion( actors[i].Orientation ) * Matrix.CreateTranslation( actors[i].Position ) * viewProj;
 				worldViewProjParam.SetValue( world );
 				foreach ( ModelMesh mesh in model.Meshes )
 				{
