@@ -3,7 +3,9 @@ using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework;
 using SpaceHogs.Game;
+using SpaceHogs.Renderer;
 using SpaceHogs.World;
+using SpaceHogs.World.RingPatterns;
 using Symbiosis.Physics;
 using Xunit;
 
@@ -71,6 +73,21 @@ namespace Tests
             Assert.Equal(720, Game.Renderer.DisplayPanelHeight);
         }
 
+        [Fact]
+        public void ThreePanelFramesComposeWithoutPresentingOrNewResources()
+        {
+            RenderSystem renderer = Game.Renderer;
+            renderer.SetNumViewPanels(3, false);
+            renderer.FinishFrame();
+            ICollection<System.WeakReference> resources = (ICollection<System.WeakReference>)typeof(Microsoft.Xna.Framework.Graphics.GraphicsDevice)
+                .GetField("_resources", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(renderer.Device);
+            int count = resources.Count;
+
+            renderer.FinishFrame();
+
+            Assert.Equal(count, resources.Count);
+        }
+
         sealed class Target : WorldEntity
         {
             public Target(GameWorld world, Vector3 position, bool active) : base(world)
@@ -124,6 +141,11 @@ namespace Tests
 
                 List<Ring> active = (List<Ring>)typeof(RingManager).GetField("activeRings", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(rings);
                 float playerZ = world.PlayerEntity.actor.objPosition.Z;
+                // A pattern emits one ring a frame.
+                IRingPattern eighth = new EighthPattern();
+                eighth.InitializePattern(rings, 16);
+                eighth.EmitRing(0, playerZ + 2000);
+
                 Assert.True(active.Count(r => r.type == PowerUpType.Level) > 10);
                 Assert.All(active, r => Assert.True(r.position.Z > playerZ + 1000));
             }

@@ -132,7 +132,8 @@ namespace SpaceHogs.Game
         }
 
         public void Dispose()
-        {            
+        {
+            batch.Dispose();
         }
 
         #endregion

@@ -53,6 +53,9 @@ namespace SpaceHogs.Game
         {
         }
 
-        public void Dispose() { }
+        public void Dispose()
+        {
+            batch.Dispose();
+        }
     }
 }

@@ -16,7 +16,7 @@ namespace SpaceHogs.Game
 
 		public void EnterState()
 		{
-            // The sprite batch is created on every entry and is never disposed by this state.
+            // The sprite batch is created on every entry and disposed with the state.
             backgroundTexture = SpaceHogsGame.Instance.Content.Load<Texture2D>("Data/Textures/UI/credits");
 			SpaceHogsGame.Instance.Renderer.SetNumViewPanels(1, false);
 			batch = new SpriteBatch(SpaceHogsGame.Instance.Renderer.Device);
@@ -62,6 +62,7 @@ namespace SpaceHogs.Game
 
 		public void Dispose()
 		{
+			batch.Dispose();
 		}
 	}
 
@@ -122,6 +123,7 @@ public class CreditsSecondState : IGameState, IDisposable
 
 		public void Dispose()
 		{
+			batch.Dispose();
 		}
 
 

@@ -92,6 +92,7 @@ namespace SpaceHogs.Game
 
         public void Dispose()
         {
+            batch.Dispose();
         }
 
         #endregion

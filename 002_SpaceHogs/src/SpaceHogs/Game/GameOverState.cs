@@ -58,6 +58,8 @@ namespace SpaceHogs.Game
         }
 
         public void Dispose() 
-        { }
+        {
+            batch.Dispose();
+        }
     }
 }

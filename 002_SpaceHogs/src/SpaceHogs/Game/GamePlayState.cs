@@ -351,6 +351,9 @@ namespace SpaceHogs.Game
 
         #endregion
 
-        public void Dispose() { }
+        public void Dispose()
+        {
+            batch.Dispose();
+        }
     }
 }

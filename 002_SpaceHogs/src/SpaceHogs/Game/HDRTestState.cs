@@ -109,11 +109,11 @@ namespace SpaceHogs.Game
             renderer.Device.Clear(ClearOptions.Target | ClearOptions.DepthBuffer, Color.Black, 1, 0);
 
             // Culling is turned off and depth testing and writing are turned on each frame, since
-            // other states may have left the device in a different state.
-            renderer.Device.RasterizerState.CullMode = CullMode.None;
+            // other states may have left the device in a different state. A bound state object
+            // cannot be changed, so the ready-made states are set.
+            renderer.Device.RasterizerState = RasterizerState.CullNone;
             renderer.Device.BlendState = BlendState.Opaque;
-            renderer.Device.DepthStencilState.DepthBufferEnable = true;
-            renderer.Device.DepthStencilState.DepthBufferWriteEnable = true;
+            renderer.Device.DepthStencilState = DepthStencilState.Default;
             
             Matrix wvp;
 

@@ -83,6 +83,7 @@ namespace SpaceHogs.Game
 
         public void Dispose()
         {
+            batch.Dispose();
         }
 
         #endregion

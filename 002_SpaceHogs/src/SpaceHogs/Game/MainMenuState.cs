@@ -144,6 +144,7 @@ namespace SpaceHogs.Game
 
         public void Dispose()
         {
+            renderBatch.Dispose();
         }
     }
 }

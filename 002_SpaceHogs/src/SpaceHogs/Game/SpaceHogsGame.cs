@@ -217,6 +217,8 @@ namespace SpaceHogs.Game
             scores.Sort();
 
             //Open file
+            if (container == null)
+                return;
             Stream stream = container.OpenFile("SpaceHogsHighScores.txt", FileMode.Create);
             StreamWriter writer = new StreamWriter(stream);
 
@@ -249,7 +251,7 @@ namespace SpaceHogs.Game
             string fname = "SpaceHogsHighScores.txt";
             List<HighScoreEntry> retScores = new List<HighScoreEntry>();
 
-            if (container.FileExists(fname))
+            if (container != null && container.FileExists(fname))
             {
                 //open file
                 Stream stream = container.OpenFile(fname, FileMode.Open);
@@ -302,7 +304,10 @@ namespace SpaceHogs.Game
             {
                 IAsyncResult result;
                 
-                // Keep trying to select PlayerIndex
+                asyncWait = true;
+
+                // Keep trying to select PlayerIndex, pumping frames so that a guide already on
+                // screen can close
                 while (true)
                 {
                     try
@@ -311,10 +316,10 @@ namespace SpaceHogs.Game
                         break;
                     }
                     catch (Exception)
-                    { }
+                    {
+                        base.Tick();
+                    }
                 }
-                
-                asyncWait = true;
                 
                 // Poll until the StorageDevice selector closes
                 while (!result.IsCompleted)
@@ -325,6 +330,9 @@ namespace SpaceHogs.Game
                 }
                 asyncWait = false;
                 storage = StorageDevice.EndShowSelector(result);
+                // The player cancelled the selector: there is no container until one is chosen.
+                if (storage == null)
+                    return;
                 
                 //Init container
                 result = storage.BeginOpenContainer("SpaceHogs", null, null);

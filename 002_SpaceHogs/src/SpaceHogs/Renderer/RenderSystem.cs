@@ -97,7 +97,7 @@ namespace SpaceHogs.Renderer
         #endregion
 
         #region Misc
-        SpriteBatch fontBatch;
+        SpriteBatch fontBatch;              // Draws the text, and composes the panels in FinishFrame.
         #endregion
         #endregion
 
@@ -276,7 +276,6 @@ namespace SpaceHogs.Renderer
                 // Skip panel.
                 this.BeginPanelFrame(numRenderTargets - 1);
                 graphicsManager.GraphicsDevice.Clear(Color.Black);
-                graphicsManager.GraphicsDevice.Present();
                 EndPanelFrame();
             }
 
@@ -286,9 +285,7 @@ namespace SpaceHogs.Renderer
             {
                 // Culling is off so the winding of the quad cannot discard it. Depth is off so
                 // leftover depth values cannot reject it.
-                RasterizerState rs = new RasterizerState();
-                rs.CullMode = CullMode.None;
-                Device.RasterizerState = rs;
+                Device.RasterizerState = RasterizerState.CullNone;
                 Device.DepthStencilState = DepthStencilState.None;
 
                 // Effect rendering.
@@ -444,7 +441,7 @@ namespace SpaceHogs.Renderer
             }
 
             graphicsManager.GraphicsDevice.SetRenderTarget(null);
-            SpriteBatch batch = new SpriteBatch(this.graphicsManager.GraphicsDevice);
+            SpriteBatch batch = fontBatch;
             batch.Begin();
             batch.Draw(this.renderTargets[0], new Vector2(0, 0), Color.White);
 

@@ -140,8 +140,9 @@ namespace SpaceHogs.World
                 {
                         world.RemoveEntity(spawn);
                 }
-                else
+                else if (!transitionAsteroids.Contains(spawn))
                 {
+                    // Asteroids already handed to RemoveAsteroid are not counted.
                     currentAsteroidCount++;
                 }
             }

@@ -410,9 +410,10 @@ namespace SpaceHogs.World
 					}
 				if(monsterhit==1){
 					entities[i].actor.objActive=false;
-					// Removal shifts later entities down one place, so the entity right after the
-					// removed missile is skipped until the next frame.
+					// Removal shifts later entities down one place, so the same index is looked at
+					// again for the entity right after the removed missile.
 					RemoveEntity(entities[i]);
+					i--;
 					monsterhit=0;
 				}
 				}	

@@ -1092,6 +1092,7 @@ namespace SpaceHogs.World
 			}
 
 			diffuseMapParam.SetValue(alienTexture);
+			bumpMapParam.SetValue(alienBumpTexture);
 
 			foreach (ModelMesh mesh in alienModel.Meshes)
 			{

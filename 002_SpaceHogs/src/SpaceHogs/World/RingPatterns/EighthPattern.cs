@@ -38,10 +38,6 @@ namespace SpaceHogs.World.RingPatterns
         {
             Ring r = manager.CreateRing();
 
-            // A second ring is created and only it gets a position and type; the first is left as
-            // CreateRing returned it.
-            r = manager.CreateRing();
-
             // With maxFrames = 160 the slices are ten frames each: 0..9, 10..19, and so on, to
             // 150..159.
             if (frame < maxFrames / 16)
