@@ -21,8 +21,8 @@ namespace SymbiosisContentProcessors
 
             // Only the first mesh is read; the model must have at least one mesh, or indexing
             // throws.
-            MemoryStream victoryStream = new MemoryStream(output.Meshes[0].MeshParts[0].VertexBuffer.VertexData);
-            BinaryReader victoryReader = new BinaryReader(victoryStream);
+            MemoryStream vertexStream = new MemoryStream(output.Meshes[0].MeshParts[0].VertexBuffer.VertexData);
+            BinaryReader vertexReader = new BinaryReader(vertexStream);
 
             VertexDeclarationContent vertexDec = output.Meshes[0].MeshParts[0].VertexBuffer.VertexDeclaration;
             // Stride is the byte size of one vertex, e.g. position, normal and texture coordinate
@@ -38,9 +38,9 @@ namespace SymbiosisContentProcessors
                 {
                     if (element.VertexElementUsage == VertexElementUsage.Position)
                     {
-                        vertices[i].X = victoryReader.ReadSingle();
-                        vertices[i].Y = victoryReader.ReadSingle();
-                        vertices[i].Z = victoryReader.ReadSingle();
+                        vertices[i].X = vertexReader.ReadSingle();
+                        vertices[i].Y = vertexReader.ReadSingle();
+                        vertices[i].Z = vertexReader.ReadSingle();
                         // Position is assumed to be three floats whatever its declared format.
                         continue;
                     }
@@ -51,23 +51,23 @@ namespace SymbiosisContentProcessors
                     {
                         case VertexElementFormat.Vector2:
                             {
-                                victoryReader.ReadSingle();
-                                victoryReader.ReadSingle();
+                                vertexReader.ReadSingle();
+                                vertexReader.ReadSingle();
                                 break;
                             }
                         case VertexElementFormat.Vector3:
                             {
-                                victoryReader.ReadSingle();
-                                victoryReader.ReadSingle();
-                                victoryReader.ReadSingle();
+                                vertexReader.ReadSingle();
+                                vertexReader.ReadSingle();
+                                vertexReader.ReadSingle();
                                 break;
                             }
                         case VertexElementFormat.Vector4:
                             {
-                                victoryReader.ReadSingle();
-                                victoryReader.ReadSingle();
-                                victoryReader.ReadSingle();
-                                victoryReader.ReadSingle();
+                                vertexReader.ReadSingle();
+                                vertexReader.ReadSingle();
+                                vertexReader.ReadSingle();
+                                vertexReader.ReadSingle();
                                 break;
                             }
                         // Formats other than float vectors (packed colors, bytes, halves) stop the
@@ -86,12 +86,12 @@ namespace SymbiosisContentProcessors
                 for (int i = part.StartIndex; i < part.StartIndex + part.PrimitiveCount * 3; i++)
                     indexBuffer[i] += part.VertexOffset;
 
-            PhysicsTriMesh TriMesh = new PhysicsTriMesh();
-            TriMesh.vertices = vertices;
-            TriMesh.indices = indexBuffer;
+            PhysicsTriMesh triMesh = new PhysicsTriMesh();
+            triMesh.vertices = vertices;
+            triMesh.indices = indexBuffer;
 
             // The Tag carries the mesh into the compiled content so it can be loaded at runtime.
-            output.Tag = TriMesh;
+            output.Tag = triMesh;
             
             return output;
         }
