@@ -55,8 +55,6 @@ namespace Symbiosis.Physics
             netForce = Vector3.Zero;
             netTorque = Vector3.Zero;
 
-            scene = null;
-
             scene = owner;
             if (collisionModel != null)
             {

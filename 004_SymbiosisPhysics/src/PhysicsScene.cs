@@ -190,8 +190,8 @@ namespace Symbiosis.Physics
 
                                                 // Scales the push by momentum divided by the frame
                                                 // time, so a zero frameDelta makes this infinite.
-                                                float productionMark = testActor.objMass * testActor.objVelocity.Length() / frameDelta;
-                                                testActor.ApplyForce(tempNormal* productionMark * (1 + mainActor.objElasticity), collisionPoint);
+                                                float force = testActor.objMass * testActor.objVelocity.Length() / frameDelta;
+                                                testActor.ApplyForce(tempNormal* force * (1 + mainActor.objElasticity), collisionPoint);
                                                 // Moved out of the surreal actor by the depth, as in
                                                 // the branch below; otherwise a resting actor sinks.
                                                 testActor.objPosition += tempNormal * Vector3.Distance(p1, p2);
