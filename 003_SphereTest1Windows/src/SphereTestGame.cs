@@ -26,7 +26,6 @@ namespace SphereTest1_Windows
 		EffectParameter worldViewProjParam = null;
 		EffectParameter diffuseMapParam = null;
 		PhysicsGlobalEffect physicsEffect = null;
-		int num = 0;
 
 		public SphereTestGame()
 			: base()
