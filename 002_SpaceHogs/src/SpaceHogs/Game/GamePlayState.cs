@@ -160,22 +160,22 @@ namespace SpaceHogs.Game
             tractorOverlayTexture = SpaceHogsGame.Instance.Content.Load<Texture2D>( "Data/Textures/UI/tractoroverlay" );
 
             //line up with the meter things
-            lifeOverlayPos.X = guiEdgePos.X + 0.00625f;
-            // These offsets are 4 pixels across and 4 pixels down in the 640x480 layout (4/640 and
-            // 4/480), which lines the overlay up with the meters in the edge texture.
-            lifeOverlayPos.Y = guiEdgePos.Y + 0.008333334f;
+            lifeOverlayPos.X = guiEdgePos.X + 4 / 640.0f;
+            // These offsets are 4 pixels across and 4 pixels down in the 640x480 layout, which
+            // lines the overlay up with the meters in the edge texture.
+            lifeOverlayPos.Y = guiEdgePos.Y + 4 / 480.0f;
 
             tractorOverlayPos.X = lifeOverlayPos.X;
             tractorOverlayPos.Y = lifeOverlayPos.Y + (float)lifeOverlayTexture.Height / 480.0f;
 
             lasersOverlayPos.X = guiEdgePos.X + 0.005f;
             // Places the lasers overlay at the bottom of the edge texture, raised by its own
-            // height plus 5 layout pixels (5/480).
-            lasersOverlayPos.Y = guiEdgePos.Y + (float)guiEdgeTexture.Height / 480.0f - (float)lasersOverlayTexture.Height / 480.0f - 0.010416667f;
+            // height plus 5 layout pixels.
+            lasersOverlayPos.Y = guiEdgePos.Y + (float)guiEdgeTexture.Height / 480.0f - (float)lasersOverlayTexture.Height / 480.0f - 5 / 480.0f;
 
             gravityChargePos.X = missileIndPos.X;
-            // Puts the gravity charge row 15 layout pixels (15/480) above the missile row.
-            gravityChargePos.Y = missileIndPos.Y - 0.03125f;
+            // Puts the gravity charge row 15 layout pixels above the missile row.
+            gravityChargePos.Y = missileIndPos.Y - 15 / 480.0f;
 
             // Score position is in layout pixels, not fractions, because it goes to DrawText
             // rather than through the back buffer scaling.

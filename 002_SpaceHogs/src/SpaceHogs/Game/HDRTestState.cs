@@ -118,10 +118,10 @@ namespace SpaceHogs.Game
             Matrix wvp;
 
             effect.CurrentTechnique = effect.Techniques["SimpleTextured"];
-            // Camera sits at (10,10,10) looking at the origin with a 45 degree field of view
-            // (0.785 radians), a 4:3 aspect and depth range 1 to 1000.
+            // Camera sits at (10,10,10) looking at the origin with a 45 degree field of view, a 4:3
+            // aspect and depth range 1 to 1000.
             wvp = Matrix.CreateLookAt(new Vector3(10, 10, 10), Vector3.Zero, Vector3.Up) *
-               Matrix.CreatePerspectiveFieldOfView(0.7853982f, 1.3333334f, 1, 1000);
+               Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver4, 4.0f / 3.0f, 1, 1000);
 
             effect.Parameters["worldViewProjection"].SetValue(wvp);
 

@@ -29,8 +29,8 @@ namespace SpaceHogs.World.RingPatterns
             Ring ring = manager.CreateRing();
             // t = frame / maxFrames. Radius is t * 1000 + 40, so the first ring sits 40 units off
             // axis instead of on it. At t = 0.5: 540 units, angle 6π.
-            ring.position.X = (((float)frame / (float)maxFrames) * radius + 40) * (float)Math.Cos(((float)frame / (float)maxFrames) * 2 * 3.1415927f * 6);
-            ring.position.Y = (((float)frame / (float)maxFrames) * radius + 40) * (float)Math.Sin(((float)frame / (float)maxFrames) * 2 * 3.1415927f * 6);
+            ring.position.X = (((float)frame / (float)maxFrames) * radius + 40) * (float)Math.Cos(((float)frame / (float)maxFrames) * MathHelper.TwoPi * 6);
+            ring.position.Y = (((float)frame / (float)maxFrames) * radius + 40) * (float)Math.Sin(((float)frame / (float)maxFrames) * MathHelper.TwoPi * 6);
             ring.position.Z = z;
             ring.velocity = Vector3.Zero;
             ring.sequenceNum = frame;
