@@ -129,7 +129,7 @@ namespace SpaceHogs.Game
             // The COLOR_SCALE value darkens or brightens the full-screen logo quad to produce the
             // fade.
             scaleParam.SetValue(scale);
-            surfaceParam.SetValue((Texture)background);
+            surfaceParam.SetValue(background);
             renderer.RenderFullScreen((int)renderer.Device.PresentationParameters.BackBufferWidth,
                                       (int)renderer.Device.PresentationParameters.BackBufferHeight,
                                       fadeEffect); 

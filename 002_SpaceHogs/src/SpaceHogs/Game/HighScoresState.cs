@@ -88,8 +88,8 @@ namespace SpaceHogs.Game
 
             Vector2 position = new Vector2();
             // Text is centred on x = 320.
-            position.X = (float)(320.0f);
-            position.Y = (float)(100.0f);
+            position.X = 320.0f;
+            position.Y = 100.0f;
 
             renderer.DrawText("High Scores", ref position, RenderSystem.TextJustify.Center, Color.Red);
 

@@ -348,8 +348,8 @@ namespace SpaceHogs.Renderer
                 {
                     for (int y = -2; y < 2; ++y)
                     {
-                        downsampleOffsets[tmpIndex].X = (float)(x + 0.5f) * width;
-                        downsampleOffsets[tmpIndex].Y = (float)(y + 0.5f) * height;
+                        downsampleOffsets[tmpIndex].X = (x + 0.5f) * width;
+                        downsampleOffsets[tmpIndex].Y = (y + 0.5f) * height;
                         tmpIndex++;
                     }
                 }

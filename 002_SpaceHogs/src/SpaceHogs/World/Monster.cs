@@ -94,8 +94,7 @@ namespace SpaceHogs.World
         {
             // The index argument is not used. Next(1, 4) returns 1 to 3, so the cue name is
             // explosion1, explosion2 or explosion3.
-            string toRet = "explosion" + world.RandomNumbers.Next(1, 4).ToString();
-            return toRet;
+            return "explosion" + world.RandomNumbers.Next(1, 4).ToString();
         }
         public override void Explode()
         {

@@ -1072,8 +1072,7 @@ namespace SpaceHogs.World
 		/// <param name="viewProj">View projection matrix of the camera to render with</param>
 		public void RenderFreeStanding(ref Matrix world, ref Matrix viewProj)
 		{
-			Matrix matrix = world * viewProj;
-			worldViewProjectionParam.SetValue(matrix);
+			worldViewProjectionParam.SetValue(world * viewProj);
 			worldParam.SetValue(world);
 			worldInvTransposeParam.SetValue(Matrix.Transpose(Matrix.Invert(world)));
 			diffuseMapParam.SetValue(texture);
